@@ -1,0 +1,76 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using WebCore.Utils;
+
+namespace WebCore.CollectionHelper
+{
+    /// <summary>
+    /// Items are stored untyped in InnerList; every typed view casts on each call.
+    /// </summary>
+    public abstract class AbstractBaseColl<T> : ReadOnlyCollectionBase where T : class, ICommonClass, new()
+    {
+        protected abstract void LoadData();
+
+        /// <summary>
+        /// Builds a new list on each access, so changes to it do not reach the collection.
+        /// </summary>
+        public List<T> List => InnerList.Cast<T>().ToList();
+
+        /// <summary>
+        /// Throws if no item has this id.
+        /// </summary>
+        public T this[int id] => List.First(x => x.Id == id);
+
+        /// <summary>
+        /// Returns a new empty T when the collection is empty, but null when items exist and none
+        /// matches the name.
+        /// </summary>
+        public T this[string name] => List.DefaultIfEmpty(new T()).FirstOrDefault(x => x.Name.Equals(name));
+
+        public T GetItemByIndex(int index) => List[index];
+
+        public void Add(T item)
+        {
+            // Matches by positive id or equal name, so adding replaces rather than duplicates.
+            if (Exists(item))
+            {
+                // Removes by the new item's id; if the match was by name only, this throws.
+                Remove(item.Id);
+            }
+
+            InnerList.Add(item);
+        }
+
+        /// <summary>
+        /// Adds without the duplicate check that single Add performs.
+        /// </summary>
+        public void Add(IEnumerable<T> items) => InnerList.AddRange(items.ToArray());
+
+        public bool Exists(T item) => InnerList.Cast<T>().Any(x => x.Id > 0 && x.Id.Equals(item.Id) || x.Name.Equals(item.Name));
+
+        public void Clear() => InnerList.Clear();
+
+        public void Move(T item, int position)
+        {
+            // Removal uses the clone's equality, so the original stays unless T defines value
+            // equality.
+            InnerList.Remove(ClassSerializer.Clone(item));
+            InnerList.Insert(position, item);
+        }
+
+        public void Swap(int source, int destination)
+        {
+            var sItems = InnerList[source];
+            InnerList[source] = InnerList[destination];
+            InnerList[destination] = sItems;
+        }
+
+        public void Remove(int value) => InnerList.Remove(List.First(x => x.Id == value));
+
+        public void Remove(string value) => InnerList.Remove(List.First(x => x.Name.Equals(value)));
+
+        public void RemoveByIndex(int index) => InnerList.RemoveAt(index);
+    }
+}

@@ -12,7 +12,7 @@ namespace CallScript.BL
         /// Each call opens a new client and disposes it afterwards. The response comes back
         /// unchecked, so callers must test it for errors.
         /// </summary>
-        internal static ResponseData CallService(string command, BaseParameter[] par = null, ResponseTypes responseType = ResponseTypes.DataSet, RequestTypes requestType = RequestTypes.UDP)
+        internal static ResponseData CallService(string command, BaseParameter[] par = null, ResponseTypes responseType = ResponseTypes.Data, RequestTypes requestType = RequestTypes.SPR)
         {
             using (WS.ServiceClient service = new WS.ServiceClient())
             {

@@ -41,7 +41,7 @@ namespace CallScript.BL.Account
                 { "name", model.AccountName },
                 { "role_id", model.Role_id }
             };
-            if (ResponseData.HasError(ServiceBridge.CallService("udp_account_add", par.Params, WebCore.ResponseTypes.Multi, WebCore.RequestTypes.UDP)))
+            if (ResponseData.HasError(ServiceBridge.CallService("udp_account_add", par.Params, WebCore.ResponseTypes.None, WebCore.RequestTypes.SPR)))
                 throw new Exception("Došlo k chybě při ukládání záznamu, záznam nebyl uložen.");
         }
 
@@ -56,7 +56,7 @@ namespace CallScript.BL.Account
                 { "id", id },
                 { "username", View.MainForm.CurrentUser.Name }
             };
-            if (ResponseData.HasError(ServiceBridge.CallService("udp_account_delete", par.Params, WebCore.ResponseTypes.Multi, WebCore.RequestTypes.UDP)))
+            if (ResponseData.HasError(ServiceBridge.CallService("udp_account_delete", par.Params, WebCore.ResponseTypes.None, WebCore.RequestTypes.SPR)))
                 throw new Exception("Došlo k chybě při odstraňování uživatele, záznam nebyl odstraněn.");
         }
 
@@ -71,7 +71,7 @@ namespace CallScript.BL.Account
                 { "username", creator },
                 { "account", account }
             };
-            var response = ServiceBridge.CallService("udp_account_reset_pwd", par.Params, WebCore.ResponseTypes.Multi, WebCore.RequestTypes.UDP);
+            var response = ServiceBridge.CallService("udp_account_reset_pwd", par.Params, WebCore.ResponseTypes.None, WebCore.RequestTypes.SPR);
             if (ResponseData.HasError(response))
                 throw new Exception("Heslo nebylo resetováno.");
         }
@@ -87,7 +87,7 @@ namespace CallScript.BL.Account
                 { "password", pass },
                 { "oldpass", old },
             };
-            if (ResponseData.HasError(ServiceBridge.CallService("udp_account_change_pwd", par.Params, WebCore.ResponseTypes.Multi, WebCore.RequestTypes.UDP)))
+            if (ResponseData.HasError(ServiceBridge.CallService("udp_account_change_pwd", par.Params, WebCore.ResponseTypes.None, WebCore.RequestTypes.SPR)))
                 throw new Exception("Došlo k chybě při změně hesla, heslo nebylo změněno.");
         }
 

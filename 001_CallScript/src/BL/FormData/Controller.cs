@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 
+using WebCore;
 using WebCore.WebParams;
 using WebCore.Utils;
 using WebCore.CollectionHelper;
@@ -52,7 +53,7 @@ namespace CallScript.BL.FormData
                 { "disease", ClassSerializer.Object2Xml(model.Disease, true) },
                 { "age", model.Age }
             };
-            return ServiceBridge.CallService("udp_formdata_save", par.Params, ResponseTypes.Multi, RequestTypes.UDP);
+            return ServiceBridge.CallService("udp_formdata_save", par.Params, ResponseTypes.None, RequestTypes.SPR);
         }
     }
 }

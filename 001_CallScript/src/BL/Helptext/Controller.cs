@@ -82,7 +82,7 @@ namespace CallScript.BL.Helptext
                 { "disease2_id", m.Disease2Id }
             };
 
-            var response = ServiceBridge.CallService("udp_helptext_save", par.Params, WebCore.ResponseTypes.Scalar, WebCore.RequestTypes.UDP);
+            var response = ServiceBridge.CallService("udp_helptext_save", par.Params, WebCore.ResponseTypes.Retval, WebCore.RequestTypes.SPR);
             if (WebCore.WebParams.ResponseData.HasError(response))
                 throw new Exception("Nastala chyba při ukládání záznamu.");
             return response.ReturnValue.ToInt();
@@ -98,7 +98,7 @@ namespace CallScript.BL.Helptext
             {
                 { "id", id }
             };
-            var response = ServiceBridge.CallService("udp_helptext_delete", par.Params, WebCore.ResponseTypes.Multi, WebCore.RequestTypes.UDP);
+            var response = ServiceBridge.CallService("udp_helptext_delete", par.Params, WebCore.ResponseTypes.None, WebCore.RequestTypes.SPR);
             if (WebCore.WebParams.ResponseData.HasError(response))
                 throw new Exception("Nastala chyba při odstraňování záznamu.");
         }

@@ -35,8 +35,8 @@ namespace CallScript.BL.Helptext
         protected override void LoadData()
         {
             // All three type ids are read as int, so those columns must be non-null in every row.
-            var rows = ServiceBridge.CallService("udp_helptext").GetRows();
-            var data = rows.Select(x => new Model 
+            var response = ServiceBridge.CallService("udp_helptext");
+            var data = response.GetRows().Select(x => new Model 
             {
                 Id = x.Field<int>("id"),
                 CreatedAt = x.Field<DateTime>("created_at"),
@@ -51,6 +51,7 @@ namespace CallScript.BL.Helptext
                 Disease2Id = x.Field<int>("disease2_type_id"),
             });
             Add(data);
+            _names = response.GetRows(1).Select(x => new Names { Gender = x.Field<int>("gender"), Name1 = x.Field<string>("name1"), Name5 = x.Field<string>("name5") }).ToList();
         }
 
         /// <summary>

@@ -8,6 +8,9 @@ namespace CallScript
         [STAThread]
         static void Main()
         {
+            // Under Mono a WCF call made on the UI thread can wait forever for a continuation posted
+            // to the UI thread's synchronization context, so none is installed.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             using (var login = new View.Login())

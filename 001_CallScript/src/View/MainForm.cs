@@ -18,6 +18,13 @@ namespace CallScript.View
 
             Text = $"Call Script - {CurrentUser?.AccountName}";
             cmdAccounts.Enabled = CurrentUser?.Role_id == 1;
+            cbxWorkDifficult.SetData(CostList("work_difficulty"));
+            cbxReason.SetData(CostList("reason"));
+            cbxDisease.SetData(CostList("disease"));
+            cbxDisease2.SetData(CostList("disease"));
+            _flow = new BL.ProcessFlow.Controller();
+            ShowScript();
+
             // The script follows the choice once the operator moves on from a field.
             cbxReason.Leave += (s, e) => ShowScript();
             cbxDisease.Leave += (s, e) => ShowScript();
@@ -37,18 +44,6 @@ namespace CallScript.View
         #endregion properties
 
         #region event processing
-        protected override void OnLoad(EventArgs e)
-        {
-            base.OnLoad(e);
-
-            cbxWorkDifficult.SetData(CostList("work_difficulty"));
-            cbxReason.SetData(CostList("reason"));
-            cbxDisease.SetData(CostList("disease"));
-            cbxDisease2.SetData(CostList("disease"));
-            _flow = new BL.ProcessFlow.Controller();
-            ShowScript();
-        }
-
         private static List<KeyValuePair<int, string>> CostList(string costName)
         {
             return new BL.Cost.Controller(costName, "id, item_name").List.Select(x => new KeyValuePair<int, string>(x.Id, x.Name)).ToList();

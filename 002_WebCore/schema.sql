@@ -123,6 +123,7 @@ $$;
 -- Gives the account a generated password and queues it for the user.
 create function udp_account_new_pwd(account text) returns void
 language plpgsql as $$
+#variable_conflict use_variable
 declare new_pwd text := substr(md5(random()::text), 1, 8);
 begin
     update account set pwd = md5(new_pwd), pwd_generated = true where email = account;

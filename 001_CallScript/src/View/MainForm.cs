@@ -73,7 +73,7 @@ namespace CallScript.View
             {
                 // No vocative for this name: it is greeted as typed.
             }
-            lblGreeting.Text = $"Dobrý den, {name}!";
+            lblGreeting.Text = name.Length == 0 ? string.Empty : $"Dobrý den, {name}!";
         }
 
         private void CmdSave_Click(object sender, EventArgs e)

@@ -54,9 +54,7 @@ namespace WebCore.CollectionHelper
 
         public void Move(T item, int position)
         {
-            // Removal uses the clone's equality, so the original stays unless T defines value
-            // equality.
-            InnerList.Remove(ClassSerializer.Clone(item));
+            InnerList.Remove(item);
             InnerList.Insert(position, item);
         }
 

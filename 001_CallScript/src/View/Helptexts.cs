@@ -16,8 +16,8 @@ namespace CallScript.View
 
             gridTexts.SelectionChanged += (s, e) => ShowText(gridTexts.CurrentRow?.DataBoundItem as BL.Helptext.Model);
             cmdNew.Click += (s, e) => ShowText(new BL.Helptext.Model());
-            cmdSave.Click += CmdSave_Click;
-            cmdDelete.Click += CmdDelete_Click;
+            cmdSave.Click += (s, e) => Run(Save);
+            cmdDelete.Click += (s, e) => Run(() => { _texts.Delete(_current.Id); Reload(); });
             Reload();
         }
         #endregion constructor
@@ -43,31 +43,26 @@ namespace CallScript.View
             txtDisease2.Text = _current.Disease2Id.ToString();
         }
 
-        private void CmdSave_Click(object sender, EventArgs e)
+        private void Save()
         {
-            try
-            {
-                _current.Name = txtName.Text;
-                _current.Message = txtMessage.Text;
-                _current.MessageDesc = txtMessageDesc.Text;
-                _current.ReasonId = txtReason.Text.ToInt();
-                _current.DiseaseId = txtDisease.Text.ToInt();
-                _current.Disease2Id = txtDisease2.Text.ToInt();
-                if (_current.Id == 0) _texts.Add(_current);
-                Reload(_texts.Save(_current.Id));
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message, "Chyba", MessageBoxButtons.OK, MessageBoxIcon.Error);
-            }
+            _current.Name = txtName.Text;
+            _current.Message = txtMessage.Text;
+            _current.MessageDesc = txtMessageDesc.Text;
+            _current.ReasonId = txtReason.Text.ToInt();
+            _current.DiseaseId = txtDisease.Text.ToInt();
+            _current.Disease2Id = txtDisease2.Text.ToInt();
+            if (_current.Id == 0) _texts.Add(_current);
+            Reload(_texts.Save(_current.Id));
         }
 
-        private void CmdDelete_Click(object sender, EventArgs e)
+        /// <summary>
+        /// Runs one change; an exception's message is shown.
+        /// </summary>
+        private void Run(Action change)
         {
             try
             {
-                _texts.Delete(_current.Id);
-                Reload();
+                change();
             }
             catch (Exception ex)
             {

@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
-using System.Linq;
 using System.Windows.Forms;
 using CallScript.Components;
 
@@ -15,7 +13,7 @@ namespace CallScript.View
         {
             InitializeComponent();
 
-            cbxRole.SetData(new BL.Cost.Controller("role", "id, item_name").List.Select(x => new KeyValuePair<int, string>(x.Id, x.Name)).ToList());
+            cbxRole.SetData(MainForm.CostList("role"));
             cmdAdd.Click += (s, e) => Run(() => _accounts.SaveAccount(new BL.Account.Model
             {
                 Name = txtEmail.Text,

@@ -44,7 +44,7 @@ namespace CallScript.View
         #endregion properties
 
         #region event processing
-        private static List<KeyValuePair<int, string>> CostList(string costName)
+        internal static List<KeyValuePair<int, string>> CostList(string costName)
         {
             return new BL.Cost.Controller(costName, "id, item_name").List.Select(x => new KeyValuePair<int, string>(x.Id, x.Name)).ToList();
         }

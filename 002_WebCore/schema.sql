@@ -230,7 +230,7 @@ language sql as $$
 $$;
 
 -- Inserts (id 0) or updates an action definition.
-create function udp_serveraction_add(id int, action_name text, action_cont text, username text, action_desc text default null) returns void
+create function udp_serveraction_add(id int, action_name text, action_cont text, username text, action_desc text) returns void
 language plpgsql as $$
 #variable_conflict use_variable
 begin

@@ -1,3 +1,4 @@
+using System;
 using System.Configuration;
 using System.Data;
 using System.Linq;
@@ -49,7 +50,7 @@ namespace CallScript.Tests
         [Fact]
         public void SavesADefinitionThatThenRuns()
         {
-            var model = new ActionModel { Name = "test_products", Description = "test" };
+            var model = new ActionModel { Name = "test_products", Description = null };
             model.Content.CommandText = "udp_product";
             model.Content.ResponseType = ResponseTypes.Data;
             var actions = new ActionController(Connection);
@@ -59,6 +60,14 @@ namespace CallScript.Tests
             var response = Execute("test_products");
             Assert.Null(response.ErrorMessage);
             Assert.Contains("Vitalita", response.GetRows().Select(x => x.Field<string>("product")));
+
+            var text = new ActionModel { Name = "test_first_products", Description = "test" };
+            text.Content.RequestType = RequestTypes.SQL;
+            text.Content.CommandText = "select product from product where id < 3 order by id";
+            actions.SaveData(text);
+            var first = Execute("test_first_products");
+            Assert.Equal(new[] { "Záda Plus", "Záda Dia" }, first.GetRows().Select(x => x.Field<string>("product")));
+            Assert.Throws<Exception>(() => actions.SaveData(new ActionModel()));
         }
 
         [Fact]

@@ -19,7 +19,7 @@ namespace CallScript.Tests
         public void ActionContentRoundTripsThroughXmlWithoutNamespaces()
         {
             var content = new ActionContent { CommandText = "udp_product", ResponseType = ResponseTypes.Retval };
-            content.ActionParams.Add(new ActionParam { Name = "id", Required = true });
+            content.ActionParams.Add(new ActionParam { Name = "id", Required = true, Description = "True or False" });
             string xml = ClassSerializer.RemoveAllNamespaces(ClassSerializer.Object2Xml(content)).ToString();
 
             Assert.DoesNotContain("xmlns", xml);
@@ -27,6 +27,7 @@ namespace CallScript.Tests
             Assert.Equal("udp_product", back.CommandText);
             Assert.Equal(ResponseTypes.Retval, back.ResponseType);
             Assert.True(back.ActionParams.Single().Required);
+            Assert.Equal("True or False", back.ActionParams.Single().Description);
         }
 
         [Fact]
@@ -44,6 +45,11 @@ namespace CallScript.Tests
             Assert.NotSame(list, clone);
             Assert.Null(ClassSerializer.FormatXml(""));
             Directory.Delete(dir, true);
+
+            string bare = Guid.NewGuid() + ".xml";
+            ClassSerializer.SerializeXml(list, bare);
+            Assert.Equal(list, ClassSerializer.DeserializeXml<List<string>>(bare));
+            File.Delete(bare);
         }
     }
 
@@ -88,6 +94,8 @@ namespace CallScript.Tests
             Directory.CreateDirectory(dir);
             File.WriteAllText(Path.Combine(dir, "report.txt"), "");
             Assert.Equal("report (1).txt", ClassHelper.FreeFileName("/x/report.txt", dir));
+            File.WriteAllText(Path.Combine(dir, "report (2).txt"), "");
+            Assert.Equal("report (3).txt", ClassHelper.FreeFileName("/x/report.txt", dir));
             Assert.Equal("a.txt, b.txt", ClassHelper.CreateStringFromFilesName(new[] { "/x/a.txt", "b.txt" }));
             Directory.Delete(dir, true);
         }
@@ -130,12 +138,14 @@ namespace CallScript.Tests
             table.Columns.Add("a", typeof(string));
             table.Columns.Add("b", typeof(string));
             table.Rows.Add("x", "7");
+            table.Rows.Add("y", null);
 
             Assert.Equal(7, table.ScalarValue(0, 1).ToInt());
             table.ConvertColumnType("b", typeof(int));
             Assert.Equal(typeof(int), table.Columns["b"].DataType);
             Assert.Equal(1, table.Columns["b"].Ordinal);
             Assert.Equal(7, table.ScalarValue<int>(-1, 0, 1));
+            Assert.True(table.Rows[1].IsNull("b"));
             table.Rows.Clear();
             Assert.Equal(-1, table.ScalarValue<int>(-1, 0, 1));
             Assert.Empty(table.GetRows());
@@ -213,6 +223,8 @@ namespace CallScript.Tests
             items.Add(new Item { Id = 1, Name = "c" });
 
             Assert.Equal(new[] { "b", "c" }, items.List.Select(x => x.Name));
+            items.Add(new Item { Name = "c" });
+            Assert.Equal(new[] { 2, 0 }, items.List.Select(x => x.Id));
             items.Add(new[] { new Item { Id = 2, Name = "b" } });
             Assert.Equal(3, items.Count);
         }
@@ -225,6 +237,7 @@ namespace CallScript.Tests
 
             Assert.Equal(1, items["a"].Id);
             Assert.Null(items["x"]);
+            Assert.NotNull(new Items()["x"]);
             Assert.Equal("a", items[1].Name);
             Assert.Throws<InvalidOperationException>(() => items[9]);
             Assert.Equal("a", items.GetItemByIndex(0).Name);

@@ -56,15 +56,20 @@ namespace CallScript.View
                         MessageBox.Show
                             ("Je nutno změnit automaticky vygenerované heslo.\nV následujícím okně prosím zadejte nové heslo.\nMinimální délka hesla je 6 znaků.",
                             "Změna hesla", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                        ChangePassword form = new ChangePassword();
-                        form.ShowDialog(this);
-                        string password = form.Password;
+                        string password;
+                        using (ChangePassword form = new ChangePassword())
+                        {
+                            // A cancelled dialog leaves the login form as it is.
+                            if (form.ShowDialog(this) != DialogResult.OK) return;
+                            password = form.Password;
+                        }
                         // The generated password still in txtPass is passed as the current
                         // password, next to the new one.
                         BL.Account.Controller.ChangePassword(txtUser.Text, password, txtPass.Text);
                         // The account data read below comes from this second validation, made with
-                        // the new password.
+                        // the new password; its error is shown by the handler below.
                         response = BL.Account.Controller.ValidateUser(new BL.Account.Model { Name = txtUser.Text, Password = password });
+                        if (ResponseData.HasError(response)) throw new Exception(response.ErrorMessage);
                     }
                     else
                     {
@@ -90,12 +95,12 @@ namespace CallScript.View
 
                 Close();
             }
-            catch
+            catch (Exception ex)
             {
                 // Any exception lands here, including from the password change and from saving
-                // settings, and the dialog stays open.
+                // settings; its message is shown and the dialog stays open.
                 MessageBox.Show
-                    ("Nespecifikovaná chyba, pravděpodobně nedostupný server. Opakujte přihlášení.", "Chyba", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    ("Nespecifikovaná chyba, pravděpodobně nedostupný server. Opakujte přihlášení.\n" + ex.Message, "Chyba", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
@@ -103,13 +108,15 @@ namespace CallScript.View
         {
             base.OnPaint(e);
 
-            Pen pen = new Pen(Color.Chocolate, 4);
-            // The form has no border, so a frame is drawn here. A 4-pixel pen straddles the
-            // rectangle edge, so the offset of 2 and the size reduced by 4 keep the stroke inside.
-            // For a 433×199 form, the rectangle is (2,2,429,195) and the stroke fills pixels 0–4
-            // and 429–433.
-            Rectangle rectFrame = new Rectangle(2, 2, Size.Width - (int)pen.Width, Size.Height - (int)pen.Width);
-            e.Graphics.DrawRectangle(pen, rectFrame);
+            using (Pen pen = new Pen(Color.Chocolate, 4))
+            {
+                // The form has no border, so a frame is drawn here. A 4-pixel pen straddles the
+                // rectangle edge, so the offset of 2 and the size reduced by 4 keep the stroke inside.
+                // For a 433×199 form, the rectangle is (2,2,429,195) and the stroke fills pixels 0–4
+                // and 429–433.
+                Rectangle rectFrame = new Rectangle(2, 2, Size.Width - (int)pen.Width, Size.Height - (int)pen.Width);
+                e.Graphics.DrawRectangle(pen, rectFrame);
+            }
         }
 
         protected override void OnLoad(EventArgs e)

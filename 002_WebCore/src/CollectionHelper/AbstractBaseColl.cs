@@ -27,7 +27,7 @@ namespace WebCore.CollectionHelper
         /// Returns a new empty T when the collection is empty, but null when items exist and none
         /// matches the name.
         /// </summary>
-        public T this[string name] => List.DefaultIfEmpty(new T()).FirstOrDefault(x => x.Name.Equals(name));
+        public T this[string name] => InnerList.Count == 0 ? new T() : List.FirstOrDefault(x => x.Name.Equals(name));
 
         public T GetItemByIndex(int index) => List[index];
 
@@ -36,8 +36,8 @@ namespace WebCore.CollectionHelper
             // Matches by positive id or equal name, so adding replaces rather than duplicates.
             if (Exists(item))
             {
-                // Removes by the new item's id; if the match was by name only, this throws.
-                Remove(item.Id);
+                // Removes the stored item that matched, by its positive id or by its name.
+                InnerList.Remove(List.First(x => x.Id > 0 && x.Id.Equals(item.Id) || x.Name.Equals(item.Name)));
             }
 
             InnerList.Add(item);

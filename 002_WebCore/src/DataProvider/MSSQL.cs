@@ -44,9 +44,8 @@ namespace WebCore.DataProvider
                             if (par != null)
                             {
                                 // AddWithValue infers the SQL type from the value; a null value is
-                                // sent as no value, which SQL Server reports as a missing
-                                // parameter.
-                                par.ToList().ForEach(x => { cmd.Parameters.AddWithValue(x.Name, x.Value); });
+                                // sent as SQL NULL, not as a missing parameter.
+                                par.ToList().ForEach(x => { cmd.Parameters.AddWithValue(x.Name, x.Value ?? DBNull.Value); });
                             }
                         }
                         switch (response)
@@ -60,10 +59,10 @@ namespace WebCore.DataProvider
                                 break;
                             case ResponseTypes.Retval:
                                 con.Open();
-                                // The return code is readable only after execution; the scalar
-                                // result is discarded.
-                                cmd.ExecuteScalar();
-                                retVal.ReturnValue = cmd.Parameters["RETURN_VALUE"].Value;
+                                // The return code is readable only after execution; plain text
+                                // has no return code, so its scalar result is returned instead.
+                                object scalar = cmd.ExecuteScalar();
+                                retVal.ReturnValue = commandType == CommandType.StoredProcedure ? cmd.Parameters["RETURN_VALUE"].Value : scalar;
                                 break;
                             case ResponseTypes.None:
                                 con.Open();

@@ -58,10 +58,14 @@ namespace WebCore.ServerAction
                 new BaseParameter(){Name = "username", Value = "webadmin"},
             });
             var result = new MSSQL().CallServer(_con, "udp_serveraction_add", CommandType.StoredProcedure, ResponseTypes.None, prms.ToArray());
-            // The model is added only after a successful save; a failure is silent for the caller.
+            // The model is added only after a successful save; a failure throws with the server's message.
             if (!ResponseData.HasError(result))
             {
                 Add(model);                
+            }
+            else
+            {
+                throw new Exception(result.ErrorMessage);
             }
         }
 

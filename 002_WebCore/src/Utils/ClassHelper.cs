@@ -56,12 +56,11 @@ namespace WebCore.Utils
             // Replaces the item that has the same Name, or appends; the result is always a new
             // array and the input is never changed.
             List<T> retval = container == null ? new List<T>() : container.ToList();
-            // An item with a null Name throws here; obj.Name itself may be null only if no element
-            // has a null Name.
-            if (retval.Where(x => x.Name.Equals(obj.Name)).Count() > 0)
+            // Names are compared with string.Equals, so an item or obj with a null Name does not throw.
+            if (retval.Where(x => string.Equals(x.Name, obj.Name)).Count() > 0)
             {
                 // Only the first match is removed, so existing duplicates beyond the first remain.
-                retval.Remove(retval.First(x => x.Name.Equals(obj.Name)));
+                retval.Remove(retval.First(x => string.Equals(x.Name, obj.Name)));
             }
             retval.Add(obj);
             return retval.ToArray();
@@ -90,7 +89,7 @@ namespace WebCore.Utils
         {
             // Throws InvalidOperationException when no item has this Name; Name comparison is
             // case-sensitive.
-            return container.First(x => x.Name.Equals(name));
+            return container.First(x => string.Equals(x.Name, name));
         }
 
         /// <summary>
@@ -99,15 +98,14 @@ namespace WebCore.Utils
         /// <param name="showAll">Shows all attributes</param>
         public PropertyInfo[] GetSortedProperties(bool showAll = false)
         {
-            // Unattributed properties get increasing keys starting after this count, so they sort
-            // after attributed ones in their reflection order, provided every OrderIndex is below
-            // the property count.
+            // Attributed properties come first by OrderIndex; unattributed ones follow with
+            // increasing keys, in their reflection order.
             int prpCount = this.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Count();
             var props = this.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Select(x => new
             {
                 Property = x,
                 Attribute = (OrderClassFields)Attribute.GetCustomAttribute(x, typeof(OrderClassFields))
-            }).Where(x => x.Attribute != null ? (!x.Attribute.HideInOutput || showAll) : showAll).OrderBy(x => x.Attribute == null ? ++prpCount : x.Attribute.OrderIndex)
+            }).Where(x => x.Attribute != null ? (!x.Attribute.HideInOutput || showAll) : showAll).OrderBy(x => x.Attribute == null).ThenBy(x => x.Attribute == null ? ++prpCount : x.Attribute.OrderIndex)
                               .Select(x => x.Property).ToArray();
             return props;
         }
@@ -203,8 +201,8 @@ namespace WebCore.Utils
                 }
                 else
                 {
-                    // The suffix is the match count, not a checked free number, so the returned
-                    // name can itself already exist.
+                    // The suffix starts at the match count and goes up until no such file exists.
+                    while (System.IO.File.Exists(System.IO.Path.Combine(targetFolder, $"{filename} ({cnt}){ext}"))) { cnt++; }
                     retval = $"{filename} ({cnt}){ext}";
                 }
                 return retval;

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Serialization;
@@ -50,9 +51,8 @@ namespace WebCore.Utils
         /// </summary>
         public static void SerializeXml<T>(T cls, string filename)
         {
-            // A bare file name gives an empty directory name, and Directory.CreateDirectory then
-            // throws ArgumentException.
-            if (!Directory.Exists(Path.GetDirectoryName(filename)))
+            // A bare file name gives an empty directory name: the current folder, nothing to create.
+            if (Path.GetDirectoryName(filename).HasValue() && !Directory.Exists(Path.GetDirectoryName(filename)))
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(filename));
             }
@@ -103,8 +103,6 @@ namespace WebCore.Utils
                     var serializer = new XmlSerializer(cls.GetType());
                     serializer.Serialize(textWriter, cls);
                 }
-                // Formatting decodes &lt; and &gt;, so string values holding markup become
-                // elements and can fail to parse.
                 return format ? FormatXml(stringWriter.ToString()) : stringWriter.ToString();
             }
         }
@@ -117,9 +115,9 @@ namespace WebCore.Utils
         /// <returns>New instance class T</returns>
         public static T Xml2Object<T>(string xmlContent)
         {
-            // Replaces every "True" and "False" anywhere in the text, including inside string
-            // values, so XmlSerializer can read boolean values written that way.
-            xmlContent = xmlContent.Replace("True", "true").Replace("False", "false");
+            // Lowers "True" and "False" only where they are a whole element or attribute value, so
+            // XmlSerializer can read boolean values written that way; other text stays as it is.
+            xmlContent = Regex.Replace(xmlContent, "(?<=>|=\")(True|False)(?=<|\")", m => m.Value.ToLowerInvariant());
             using (var stringReader = new StringReader(xmlContent))
             {
                 using (XmlTextReader textReader = new XmlTextReader(stringReader))
@@ -141,9 +139,9 @@ namespace WebCore.Utils
         {
             // Null or empty input returns null rather than an empty string.
             if (!xmlContent.HasValue()) { return null; }
-            // Turns escaped markup back into real tags before parsing; text content containing a
-            // literal "<" breaks LoadXml.
-            xmlContent = xmlContent.Replace("&lt;", "<").Replace("&gt;", ">");
+            // Content given escaped as a whole is turned back into real tags before parsing; the
+            // escaped text values of real XML stay escaped.
+            if (xmlContent.StartsWith("&lt;")) { xmlContent = xmlContent.Replace("&lt;", "<").Replace("&gt;", ">"); }
             if (removeXmlContent) { xmlContent = RemoveXmlDeclarations(xmlContent); }
             using (MemoryStream mStream = new MemoryStream())
             {

@@ -63,8 +63,8 @@ namespace WebCore.Utils
 
                 foreach (DataRow row in dt.Rows)
                 {
-                    // DBNull cannot be converted by ChangeType and throws for most target types.
-                    row[dc.ColumnName] = Convert.ChangeType(row[columnName], newType);
+                    // DBNull cannot be converted by ChangeType, so it is kept as DBNull.
+                    row[dc.ColumnName] = row[columnName] == DBNull.Value ? DBNull.Value : Convert.ChangeType(row[columnName], newType);
                 }
                 dt.Columns.Remove(columnName);
                 // The rename is possible only after the old column has been removed.

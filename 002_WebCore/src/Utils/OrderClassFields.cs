@@ -10,8 +10,7 @@ namespace WebCore.Utils
     public sealed class OrderClassFields : Attribute
     {
         /// <summary>
-        /// Lower values come first; keep it below the class's public property count so attributed
-        /// properties stay ahead of unattributed ones.
+        /// Lower values come first; attributed properties stay ahead of unattributed ones.
         /// </summary>
         public int OrderIndex { get; set; }
         public string SourceField { get; set; }

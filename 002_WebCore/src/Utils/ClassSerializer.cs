@@ -52,9 +52,10 @@ namespace WebCore.Utils
         public static void SerializeXml<T>(T cls, string filename)
         {
             // A bare file name gives an empty directory name: the current folder, nothing to create.
-            if (Path.GetDirectoryName(filename).HasValue() && !Directory.Exists(Path.GetDirectoryName(filename)))
+            string folder = Path.GetDirectoryName(filename);
+            if (folder.HasValue() && !Directory.Exists(folder))
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(filename));
+                Directory.CreateDirectory(folder);
             }
             if (File.Exists(filename))
             {

@@ -18,7 +18,7 @@ namespace WebCore.WebParams
         /// Raised on every set of ErrorMessage, including a set to null, so subscribers see both
         /// clearing and failure.
         /// </summary>
-        public event RaiseOutput OnRaiseOuptut;
+        public event RaiseOutput OnRaiseOutput;
 
         private string errorMessage;
         
@@ -43,7 +43,7 @@ namespace WebCore.WebParams
                 errorMessage = value;
                 // Handlers run synchronously inside the setter, so an exception thrown by a
                 // handler leaves the setter.
-                if (OnRaiseOuptut != null) { OnRaiseOuptut(this); }
+                if (OnRaiseOutput != null) { OnRaiseOutput(this); }
             }
         }
 

@@ -60,9 +60,9 @@ namespace WebCore.CollectionHelper
 
         public void Swap(int source, int destination)
         {
-            var sItems = InnerList[source];
+            var sourceItem = InnerList[source];
             InnerList[source] = InnerList[destination];
-            InnerList[destination] = sItems;
+            InnerList[destination] = sourceItem;
         }
 
         public void Remove(int value) => InnerList.Remove(List.First(x => x.Id == value));

@@ -45,11 +45,11 @@ namespace WebCore.Utils
             {
                 Assembly asm = LoadFile(path);
                 if (asm == null) { throw new FileNotFoundException(message: $"Assembly {path} not found."); }
-                Type argType = asm.GetType(className);
-                if (argType == null) { throw new TypeLoadException(message: $"Object {className} not found in {path}."); }
-                MethodInfo method = argType.GetMethod(methodName);
+                Type classType = asm.GetType(className);
+                if (classType == null) { throw new TypeLoadException(message: $"Object {className} not found in {path}."); }
+                MethodInfo method = classType.GetMethod(methodName);
                 if (method == null) { throw new MissingMethodException(className: className, methodName: methodName); }
-                return method.Invoke(null, methodParams == null ? null : methodParams);
+                return method.Invoke(null, methodParams);
             }
             catch (Exception ex)
             {

@@ -55,11 +55,11 @@ namespace WebCore.Utils
             // are copied.
             using (DataColumn dc = new DataColumn(columnName + "_new", newType))
             {
-                int ColumnPosition = dt.Columns[columnName].Ordinal;
+                int columnPosition = dt.Columns[columnName].Ordinal;
                 dt.Columns.Add(dc);
                 // Inserts the new column at the old position, which moves the old column one place
                 // right.
-                dc.SetOrdinal(ColumnPosition); // Bump this column up to desired position
+                dc.SetOrdinal(columnPosition); // Bump this column up to desired position
 
                 foreach (DataRow row in dt.Rows)
                 {

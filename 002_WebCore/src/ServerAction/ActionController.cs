@@ -49,15 +49,14 @@ namespace WebCore.ServerAction
         {
             // Namespaces are removed so the stored XML has no xmlns attributes.
             string content = ClassSerializer.RemoveAllNamespaces(ClassSerializer.Object2Xml(model.Content)).ToString();
-            List<BaseParameter> prms = new List<BaseParameter>();
-            prms.AddRange(new[] { 
+            BaseParameter[] prms = { 
                 new BaseParameter(){Name = "id", Value = model.Id},
                 new BaseParameter(){Name = "action_name", Value = model.Name},
                 new BaseParameter(){Name = "action_desc", Value = model.Description},
                 new BaseParameter(){Name = "action_cont", Value = content},
                 new BaseParameter(){Name = "username", Value = "webadmin"},
-            });
-            var result = new MSSQL().CallServer(_con, "udp_serveraction_add", CommandType.StoredProcedure, ResponseTypes.None, prms.ToArray());
+            };
+            var result = new MSSQL().CallServer(_con, "udp_serveraction_add", CommandType.StoredProcedure, ResponseTypes.None, prms);
             // The model is added only after a successful save; a failure throws with the server's message.
             if (!ResponseData.HasError(result))
             {
@@ -71,14 +70,14 @@ namespace WebCore.ServerAction
 
         public ResponseData Execute(RequestParams data)
         {
-            MSSQL sql = new MSSQL();
+            MSSQL provider = new MSSQL();
             // Lookup by action name; the indexer's behavior on an unknown name decides the error
             // seen.
             var model = this[data.Name];
-            CommandType cmd = model.Content.RequestType == RequestTypes.SPR ? CommandType.StoredProcedure : CommandType.Text;
+            CommandType commandType = model.Content.RequestType == RequestTypes.SPR ? CommandType.StoredProcedure : CommandType.Text;
             // Only the request's parameters are sent; the stored ActionParams definitions,
             // defaults and Required flags are not applied here.
-            return sql.CallServer(_con, model.Content.CommandText, cmd, model.Content.ResponseType, data.ActionParams);
+            return provider.CallServer(_con, model.Content.CommandText, commandType, model.Content.ResponseType, data.ActionParams);
         }
     }
 }

@@ -29,7 +29,7 @@ namespace WebCore.WebParams
             sb.AppendLine("--------------");
             // A null parameter array is printed as "EMPTY"; an empty array prints no lines at all.
             if (this.ActionParams == null) { sb.AppendLine("EMPTY"); }
-            else { this.ActionParams.ToArray().ToList().ForEach(prm => { sb.AppendLine(prm.ToString()); }); }
+            else { this.ActionParams.ToList().ForEach(prm => { sb.AppendLine(prm.ToString()); }); }
             sb.AppendLine();
             return sb.ToString();
         }

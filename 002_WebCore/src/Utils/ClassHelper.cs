@@ -101,13 +101,12 @@ namespace WebCore.Utils
             // Attributed properties come first by OrderIndex; unattributed ones follow with
             // increasing keys, in their reflection order.
             int prpCount = this.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Count();
-            var props = this.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Select(x => new
+            return this.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Select(x => new
             {
                 Property = x,
                 Attribute = (OrderClassFields)Attribute.GetCustomAttribute(x, typeof(OrderClassFields))
             }).Where(x => x.Attribute != null ? (!x.Attribute.HideInOutput || showAll) : showAll).OrderBy(x => x.Attribute == null).ThenBy(x => x.Attribute == null ? ++prpCount : x.Attribute.OrderIndex)
                               .Select(x => x.Property).ToArray();
-            return props;
         }
 
         /// <summary>

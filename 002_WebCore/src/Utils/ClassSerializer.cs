@@ -135,15 +135,15 @@ namespace WebCore.Utils
         /// Format raw xml content to easy-reading output
         /// </summary>
         /// <param name="xmlContent">xml content</param>
-        /// <param name="removeXmlContent">Removes xml header (version, encoding)</param>
-        public static string FormatXml(string xmlContent, bool removeXmlContent = false)
+        /// <param name="removeXmlDeclaration">Removes xml header (version, encoding)</param>
+        public static string FormatXml(string xmlContent, bool removeXmlDeclaration = false)
         {
             // Null or empty input returns null rather than an empty string.
             if (!xmlContent.HasValue()) { return null; }
             // Content given escaped as a whole is turned back into real tags before parsing; the
             // escaped text values of real XML stay escaped.
             if (xmlContent.StartsWith("&lt;")) { xmlContent = xmlContent.Replace("&lt;", "<").Replace("&gt;", ">"); }
-            if (removeXmlContent) { xmlContent = RemoveXmlDeclarations(xmlContent); }
+            if (removeXmlDeclaration) { xmlContent = RemoveXmlDeclarations(xmlContent); }
             using (MemoryStream mStream = new MemoryStream())
             {
                 // Written as UTF-16 into the stream; the reader below detects that from the

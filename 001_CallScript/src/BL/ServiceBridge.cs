@@ -35,13 +35,11 @@ namespace CallScript.BL
         {
             internal void Add(string name, object value)
             {
-                var item = new BaseParameter { Name = name, Value = value };
-                Add(item);
+                Add(new BaseParameter { Name = name, Value = value });
             }
             internal void Add(KeyValuePair<string, object> par)
             {
-                var item = new BaseParameter {Name = par.Key, Value = par.Value };
-                Add(item);
+                Add(new BaseParameter {Name = par.Key, Value = par.Value });
             }
             internal void Add(BaseParameter par)
             {

@@ -54,12 +54,12 @@ namespace CallScript.BL.Cost
                 { "where", _where },
                 { "order", _order }
             };
-            var response = ServiceBridge.CallService("udp_cost_select", par.Params).GetRows();
+            var rows = ServiceBridge.CallService("udp_cost_select", par.Params).GetRows();
 
             // Only id and item_name are required, because a narrowed field list can drop the other
             // columns. A missing is_active counts as true, a missing is_default as false, and a
             // missing created_at as today at midnight local time.
-            var data = response.Select(x => new Model
+            var data = rows.Select(x => new Model
             {
                 Id = x.Field<int>("id"),
                 Name = x.Field<string>("item_name"),

@@ -34,10 +34,10 @@ namespace WebCore.CollectionHelper
         public void Add(T item)
         {
             // Matches by positive id or equal name, so adding replaces rather than duplicates.
-            if (Exists(item))
+            T match = List.FirstOrDefault(x => Matches(x, item));
+            if (match != null)
             {
-                // Removes the stored item that matched, by its positive id or by its name.
-                InnerList.Remove(List.First(x => x.Id > 0 && x.Id.Equals(item.Id) || x.Name.Equals(item.Name)));
+                InnerList.Remove(match);
             }
 
             InnerList.Add(item);
@@ -48,7 +48,9 @@ namespace WebCore.CollectionHelper
         /// </summary>
         public void Add(IEnumerable<T> items) => InnerList.AddRange(items.ToArray());
 
-        public bool Exists(T item) => InnerList.Cast<T>().Any(x => x.Id > 0 && x.Id.Equals(item.Id) || x.Name.Equals(item.Name));
+        public bool Exists(T item) => InnerList.Cast<T>().Any(x => Matches(x, item));
+
+        private static bool Matches(T stored, T item) => stored.Id > 0 && stored.Id.Equals(item.Id) || stored.Name.Equals(item.Name);
 
         public void Clear() => InnerList.Clear();
 

@@ -57,10 +57,11 @@ namespace WebCore.Utils
             // array and the input is never changed.
             List<T> retval = container == null ? new List<T>() : container.ToList();
             // Names are compared with string.Equals, so an item or obj with a null Name does not throw.
-            if (retval.Where(x => string.Equals(x.Name, obj.Name)).Count() > 0)
+            T match = retval.FirstOrDefault(x => string.Equals(x.Name, obj.Name));
+            if (match != null)
             {
                 // Only the first match is removed, so existing duplicates beyond the first remain.
-                retval.Remove(retval.First(x => string.Equals(x.Name, obj.Name)));
+                retval.Remove(match);
             }
             retval.Add(obj);
             return retval.ToArray();
